@@ -1,0 +1,103 @@
+using SFPTemplate;
+using System;
+using System.Diagnostics;
+using System.Reflection;
+using System.Threading;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace SFPParentWindow
+{
+    public partial class About : Window
+    {
+        private SupportedCards supportedCards;
+        private bool mouseLeftButtonDownAndStillInLogo;
+        
+        public About(SupportedCards supportedCards, string SFPcontentVersion, System.Windows.Media.ImageSource ico, string title)
+            : base()
+        {
+            this.InitializeComponent();
+            this.supportedCards = supportedCards;
+            this.Icon = ico;
+            this.Title += " " + title;
+            this.lblProductName.Content = title;
+            this.lblCopyright.Content = ((AssemblyCopyrightAttribute) Assembly.GetExecutingAssembly().GetCustomAttributes(typeof (AssemblyCopyrightAttribute), false)[0]).Copyright;
+            this.versionSFP.Content = SFPcontentVersion;
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            foreach (SupportedCardInfo supportedCard in this.supportedCards.Cards)
+            {
+                TextBox supportedCardModels = this.supportedCardModels;
+                string str1 = supportedCardModels.Text;
+                string str2 = supportedCard.FullModel+ ": " + supportedCard.Description + Environment.NewLine;
+                supportedCardModels.Text = str1 + str2;
+            }
+
+            Assembly[] assemblies = Thread.GetDomain().GetAssemblies();
+            for (int index = 0; index < assemblies.Length; ++index)
+            {
+                Assembly assembly = assemblies[index];
+                TextBox usedAssemblies = this.usedAssemblies;
+                string str1 = usedAssemblies.Text;
+                string str2 = assembly.FullName + Environment.NewLine;
+                usedAssemblies.Text = str1 + str2;
+            }
+        }
+
+        private void logo_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            this.mouseLeftButtonDownAndStillInLogo = true;
+        }
+
+        private void logo_MouseLeave(object sender, MouseEventArgs e)
+        {
+            this.mouseLeftButtonDownAndStillInLogo = false;
+        }
+
+        private void logo_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            if (!this.mouseLeftButtonDownAndStillInLogo)
+                return;
+            try
+            {
+                Process.Start(Properties.Resources.PickeringHomePage);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, this.Title, MessageBoxButton.OK, MessageBoxImage.Hand);
+            }
+        }
+
+        private void systemInfo_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                Process.Start("msinfo32");
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, this.Title, MessageBoxButton.OK, MessageBoxImage.Hand);
+            }
+        }
+
+        private void emailHyperlink_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                Process.Start("mailto:" + Properties.Resources.PickeringSupportEmail);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, this.Title, MessageBoxButton.OK, MessageBoxImage.Hand);
+            }
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+    }
+}
