@@ -6,8 +6,8 @@ namespace SFPTemplate
 {
     public enum SFPMode 
     {
-        Pxi,
-        Lxi,
+        PXI,
+        LXI,
         Simulation
     }
 
