@@ -1,6 +1,7 @@
 // Stand-in for the card hardware: the chassis of this machine, with the cards it holds kept in memory.
 using System.Collections.Generic;
 using Pickering.Lxi.Piplx;
+using PiplxCard = Pickering.Lxi.Piplx.Piplx.PiplxCard;
 
 namespace Pickering.Lxi
 {
