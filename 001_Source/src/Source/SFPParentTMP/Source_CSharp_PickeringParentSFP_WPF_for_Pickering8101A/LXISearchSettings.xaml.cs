@@ -223,7 +223,7 @@ namespace SFPParentWindow
             this.broadcastAddress.SelectedIndex = -1;
             for (int i = 0; i < this.broadcasts.Count; ++i)
             {
-                if (Properties.Settings.Default.BroadcastAddress == this.broadcasts[i]) this.broadcastAddress.SelectedIndex = i;
+                if (this.brAd.Text == this.broadcasts[i]) this.broadcastAddress.SelectedIndex = i;
             }
             btnOK.Focus();
         }
