@@ -74,8 +74,7 @@ namespace Pickering.Lxi.SFP.Components
         /// </summary>
         public void ResetProgress()
         {
-            delayedSendTimer.Stop();
-            Value = 0;
+            InterruptProgress();
             Foreground = Brushes.Orange;
             delayedSendTimer.Start();
         }
