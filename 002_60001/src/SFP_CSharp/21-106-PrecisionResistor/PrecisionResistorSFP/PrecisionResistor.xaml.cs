@@ -835,9 +835,7 @@ namespace PrecisionResistorSFP
 
             for (int i = 0; i < switchesCountMax; i++)
             {
-                switchOff_SwitchStateChanged = true;
                 switches[i].SwitchedOn = stateFromFile.SwitchChannelStates[i].SwitchedOn;
-                switchOff_SwitchStateChanged = false;
             }
         }
 
@@ -1121,6 +1119,7 @@ namespace PrecisionResistorSFP
                 {
                     switchesGroup.IsEnabled = false;
                     switchSubunit = null;
+                    switchesCountMax = 0;
                     return;
                 }
                 switchesGroup.IsEnabled = true;
@@ -1174,6 +1173,7 @@ namespace PrecisionResistorSFP
                 {
                     switchesGroup.IsEnabled = false;
                     switchSubunit = null;
+                    switchesCountMax = 0;
                 }
             }
         }
