@@ -61,8 +61,17 @@ namespace SFPParentWindow
                 foreach (string dllFile in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
                 {
                     // foreach file found loading into assembly (even the parent dll, it results no harm and no crash)
-                    // and iterate over all available types
-                    foreach (Type item in Assembly.UnsafeLoadFrom(dllFile).GetTypes())
+                    // and iterate over all available types; a file that can't be loaded (native or broken dll) is skipped
+                    Type[] types;
+                    try
+                    {
+                        types = Assembly.UnsafeLoadFrom(dllFile).GetTypes();
+                    }
+                    catch (Exception)
+                    {
+                        continue;
+                    }
+                    foreach (Type item in types)
                     {
                         // checking if concrete type and if inteherited from UserControlTemplate class type
                         if (!item.IsInterface && !item.IsAbstract && typeof(UserControlTemplate).IsAssignableFrom(item))
@@ -89,7 +98,8 @@ namespace SFPParentWindow
                 MessageBox.Show(@"Error at loading library for SFP content." 
                     + Environment.NewLine + Environment.NewLine + ex.Message, ex.GetType().ToString(), MessageBoxButton.OK,
                     MessageBoxImage.Error, MessageBoxResult.OK, MessageBoxOptions.DefaultDesktopOnly);
-                // exit from constructor
+                // close the unusable window, the last one, which ends the application, and exit from constructor
+                Close();
                 return;
             }
 
@@ -106,7 +116,8 @@ namespace SFPParentWindow
                 MessageBox.Show(@"Error at XML Parsinng." 
                     + Environment.NewLine + Environment.NewLine + ex.Message, ex.GetType().ToString(), MessageBoxButton.OK,
                     MessageBoxImage.Error, MessageBoxResult.OK, MessageBoxOptions.DefaultDesktopOnly);
-                // exit from constructor
+                // close the unusable window, the last one, which ends the application, and exit from constructor
+                Close();
                 return;
             }
 

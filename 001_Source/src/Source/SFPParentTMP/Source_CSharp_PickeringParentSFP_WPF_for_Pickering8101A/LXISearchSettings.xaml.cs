@@ -65,7 +65,7 @@ namespace SFPParentWindow
                             }
                             else
                             {
-                                sb.Append("255");
+                                sb.Append((address[j] | (255 - mask[j])).ToString());
                             }
                             if (j != mask.Length - 1) sb.Append(".");
                         }
@@ -88,7 +88,7 @@ namespace SFPParentWindow
         private void brEchoPort_PreviewLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
             if (!PortIsValid(((TextBox)sender).Text) && !Equals(e.NewFocus, this.btnCancel) && !Equals(e.NewFocus, btnSetDefaultValues)
-                && e.NewFocus.GetType() != typeof(ParentSFP))
+                && e.NewFocus != null && e.NewFocus.GetType() != typeof(ParentSFP))
             {
                 if (MessageBoxResult.Cancel == MessageBox.Show("Broadcast echo port must be number between 0 and 65535.", "Search settings validation error", 
                     MessageBoxButton.OKCancel, MessageBoxImage.Error))
@@ -104,7 +104,7 @@ namespace SFPParentWindow
         private void brEchTi_PreviewLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
             if (!TimeoutIsValid(((TextBox)sender).Text) && !Equals(e.NewFocus, this.btnCancel) && !Equals(e.NewFocus, btnSetDefaultValues)
-                && e.NewFocus.GetType() != typeof(ParentSFP))
+                && e.NewFocus != null && e.NewFocus.GetType() != typeof(ParentSFP))
             {
                 if (MessageBoxResult.Cancel == MessageBox.Show("Broadcast echo timeout must be number.", "Search settings validation error",
                     MessageBoxButton.OKCancel, MessageBoxImage.Error))
@@ -120,7 +120,7 @@ namespace SFPParentWindow
         private void RPCPort_PreviewLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
             if (!PortIsValid(((TextBox)sender).Text) && !Equals(e.NewFocus, this.btnCancel) && !Equals(e.NewFocus, btnSetDefaultValues)
-                && e.NewFocus.GetType() != typeof(ParentSFP))
+                && e.NewFocus != null && e.NewFocus.GetType() != typeof(ParentSFP))
             {
                 if (MessageBoxResult.Cancel == MessageBox.Show("RPC port must be number between 0 and 65535.", "Search settings validation error",
                     MessageBoxButton.OKCancel, MessageBoxImage.Error))
@@ -136,7 +136,7 @@ namespace SFPParentWindow
         private void diEchPo_PreviewLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
             if (!PortIsValid(((TextBox)sender).Text) && !Equals(e.NewFocus, this.btnCancel) && !Equals(e.NewFocus, btnSetDefaultValues)
-                && e.NewFocus.GetType() != typeof(ParentSFP))
+                && e.NewFocus != null && e.NewFocus.GetType() != typeof(ParentSFP))
             {
                 if (MessageBoxResult.Cancel == MessageBox.Show("Direct echo port must be number between 0 and 65535.", "Search settings validation error",
                     MessageBoxButton.OKCancel, MessageBoxImage.Error))
@@ -152,7 +152,7 @@ namespace SFPParentWindow
         private void diEchTi_PreviewLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
             if (!TimeoutIsValid(((TextBox)sender).Text) && !Equals(e.NewFocus, this.btnCancel) && !Equals(e.NewFocus, btnSetDefaultValues)
-                && e.NewFocus.GetType() != typeof(ParentSFP))
+                && e.NewFocus != null && e.NewFocus.GetType() != typeof(ParentSFP))
             {
                 if (MessageBoxResult.Cancel == MessageBox.Show("Direct echo timeout must be positive number.", "Search settings validation error",
                     MessageBoxButton.OKCancel, MessageBoxImage.Error))
@@ -168,7 +168,7 @@ namespace SFPParentWindow
         private void brAd_PreviewLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
             if (!BroadCastAddressIsValid(((TextBox)sender).Text) && !Equals(e.NewFocus, this.btnCancel) && !Equals(e.NewFocus, btnSetDefaultValues)
-                && e.NewFocus.GetType() != typeof(ParentSFP))
+                && e.NewFocus != null && e.NewFocus.GetType() != typeof(ParentSFP))
             {
                 if (MessageBoxResult.Cancel == MessageBox.Show("Broadcast address is not valid.", "Search settings validation error",
                     MessageBoxButton.OKCancel, MessageBoxImage.Error))
@@ -206,7 +206,7 @@ namespace SFPParentWindow
 
         private bool BroadCastAddressIsValid(string str)
         {
-            var ipRegEx = new Regex(@"^\d{1,3}\.\d{1,3}\.\d{1,3}\.255$", RegexOptions.IgnoreCase);
+            var ipRegEx = new Regex(@"^\d{1,3}\.\d{1,3}\.\d{1,3}\.\d{1,3}$", RegexOptions.IgnoreCase);
             if (ipRegEx.Match(str).Success)
                 return true;
             return false;
