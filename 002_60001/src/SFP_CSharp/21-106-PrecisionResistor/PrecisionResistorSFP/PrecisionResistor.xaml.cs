@@ -582,7 +582,7 @@ namespace PrecisionResistorSFP
                     }
                     catch (Exception ex)
                     {
-                        MessageBox.Show(e.InnerException == null ? e.Message : e.InnerException.Message, ex.GetType().ToString(), MessageBoxButton.OK, MessageBoxImage.Error);
+                        MessageBox.Show(ex.InnerException == null ? ex.Message : ex.InnerException.Message, ex.GetType().ToString(), MessageBoxButton.OK, MessageBoxImage.Error);
                     }
                 }
             }
@@ -817,10 +817,14 @@ namespace PrecisionResistorSFP
                     catch (Exception e)
                     {
                         MessageBox.Show(e.Message, "Load state error at " + (i + 1) + "th channel.", MessageBoxButton.OK, MessageBoxImage.Error);
+                        // the display shows what the card holds of the channels set before the error
+                        loadResistance(state.Channels[SelectedChannelNumber - 1].CurrentResistance);
+                        progressBar.updateFineRangeEffectively();
+                        knobFine.UpdateMarker();
                         return;
                     }
                     
-                    state.Channels = stateFromFile.Channels;
+                    state.Channels[i].CurrentResistance = stateFromFile.Channels[i].CurrentResistance;
                 }
             }
 
@@ -830,7 +834,21 @@ namespace PrecisionResistorSFP
             progressBar.updateFineRangeEffectively();
             knobFine.UpdateMarker();
             
-            state.VoltageReference = stateFromFile.VoltageReference;
+            // the loaded voltage reference reaches the card's multiplexer, the state and the controls through its button
+            if (suppCardInfo.ReferenceSubunitPosition != null)
+                new RadioButton[] { rbGnd, rbMinus12V, rbPlus12V, rbExternal }[(int)stateFromFile.VoltageReference].IsChecked = true;
+            else
+                state.VoltageReference = stateFromFile.VoltageReference;
+            // the loaded calibration channel reaches the card's multiplexer and the controls
+            if (suppCardInfo.CalibrationSubunitPosition != null)
+            {
+                if (!simulation && stateFromFile.ChannelToCalibrate == 0)
+                    calibrationMUX.ClearSubunit();
+                else if (!simulation)
+                    calibrationMUX.OperateBit((stateFromFile.ChannelToCalibrate - 1) * 3 + 1, true);
+                channelToCalibrate.FirstEditableValue = stateFromFile.ChannelToCalibrate == 0 ? double.NaN : stateFromFile.ChannelToCalibrate;
+                chbCalibrationChannel.IsChecked = stateFromFile.ChannelToCalibrate == SelectedChannelNumber;
+            }
             state.ChannelToCalibrate = stateFromFile.ChannelToCalibrate;
 
             for (int i = 0; i < switchesCountMax; i++)
@@ -844,7 +862,8 @@ namespace PrecisionResistorSFP
         /// </summary>
         public void UpdateSFPState()
         {
-            if (!progressBar.delayedSendTimer.Enabled)
+            // the simulation holds its values itself: only a card's can change from outside
+            if (!simulation && !progressBar.delayedSendTimer.Enabled)
             {
                 try
                 {
@@ -1077,6 +1096,9 @@ namespace PrecisionResistorSFP
                 catch (Exception e)
                 {
                     MessageBox.Show(e.Message, "Voltage reference error", MessageBoxButton.OK, MessageBoxImage.Error);
+                    // the reference was not applied: the button of the one still in force is checked back
+                    new RadioButton[] { rbGnd, rbMinus12V, rbPlus12V, rbExternal }[(int)state.VoltageReference].IsChecked = true;
+                    return;
                 }
             }
             state.VoltageReference = reference;
