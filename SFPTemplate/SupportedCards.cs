@@ -7,7 +7,7 @@ namespace SFPTemplate
     /// <summary>
     /// List of supported cards.
     /// </summary>
-    [XmlRoot("supported_cards", Namespace = "www.obnotraswitch.com/soft-front-panel/supported-cards")]
+    [XmlRoot("supported_cards", Namespace = "www.pickeringswitch.com/soft-front-panel/supported-cards")]
     public class SupportedCards
     {
         [XmlElement("card")]
