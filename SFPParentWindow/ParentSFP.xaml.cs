@@ -139,7 +139,7 @@ namespace SFPParentWindow
             // fixing available cards
             selectCard.ItemsSource = availableCards;
             exclusivity.ItemsSource = from item in Enum.GetNames(typeof(AccessType))
-                                      select item.Replace('_', ' '); ;
+                                      select item.Replace('_', ' ');
             // fixing SFP mode.
             switch (Properties.Settings.Default.SFPModeIndex)
             {
@@ -453,10 +453,10 @@ namespace SFPParentWindow
                             return;    
                         }
 
-                        string exceptionMessage;
+                        string title;
                         SFPContent.CardOpened(sfpMode, card, supportedCard, _cardModel,
-                            cardFullModel.Remove(0,_cardModel.Length), out exceptionMessage);
-                        this.Title = exceptionMessage;
+                            cardFullModel.Remove(0,_cardModel.Length), out title);
+                        this.Title = title;
                         logger.TraceEvent(TraceEventType.Information, 00, @"Simulation data from opened card deserialized.");
                         break; // foreach break
                     }
@@ -555,9 +555,9 @@ namespace SFPParentWindow
         {
             logger.TraceEvent(TraceEventType.Information, 00, @"Exclusivity selection changed event called.");
 
-            AccessType newIndex = (AccessType)Enum.Parse(typeof(AccessType), ((string)e.AddedItems[0]).Replace(' ', '_'));
+            AccessType newAccessType = (AccessType)Enum.Parse(typeof(AccessType), ((string)e.AddedItems[0]).Replace(' ', '_'));
 
-            switch (newIndex)
+            switch (newAccessType)
             {
                 case AccessType.Multiuser:
                     exclusivity.ToolTip = @"Access type is: " + AccessType.Multiuser.ToString().Replace('_', ' ');
@@ -572,7 +572,7 @@ namespace SFPParentWindow
 
             if (card != null && card.IsOpen())
             {
-                if (newIndex == lastValidAccessType)
+                if (newAccessType == lastValidAccessType)
                 {
                     closeCard.Visibility = System.Windows.Visibility.Visible;
                     changeAccess.Visibility = System.Windows.Visibility.Hidden;
@@ -1057,7 +1057,7 @@ namespace SFPParentWindow
                     openCard.IsEnabled = false;
                     status.IsEnabled = true;
                     cardInfo.IsEnabled = true;
-                    if(LXICheck.IsChecked == true && exclusivity.SelectedIndex == (0))
+                    if(LXICheck.IsChecked == true && exclusivity.SelectedIndex == (int)AccessType.Multiuser)
                     {
                         multiuserMonitorEnabling.IsEnabled = true;
                         monitorSettings.IsEnabled = true;
