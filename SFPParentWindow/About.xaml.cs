@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Reflection;
 using System.Threading;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Input;
 
 namespace SFPParentWindow
@@ -15,7 +14,6 @@ namespace SFPParentWindow
         private bool mouseLeftButtonDownAndStillInLogo;
         
         public About(SupportedCards supportedCards, string SFPcontentVersion, System.Windows.Media.ImageSource ico, string title)
-            : base()
         {
             this.InitializeComponent();
             this.supportedCards = supportedCards;
@@ -30,20 +28,12 @@ namespace SFPParentWindow
         {
             foreach (SupportedCardInfo supportedCard in this.supportedCards.Cards)
             {
-                TextBox supportedCardModels = this.supportedCardModels;
-                string str1 = supportedCardModels.Text;
-                string str2 = supportedCard.FullModel+ ": " + supportedCard.Description + Environment.NewLine;
-                supportedCardModels.Text = str1 + str2;
+                this.supportedCardModels.Text += supportedCard.FullModel + ": " + supportedCard.Description + Environment.NewLine;
             }
 
-            Assembly[] assemblies = Thread.GetDomain().GetAssemblies();
-            for (int index = 0; index < assemblies.Length; ++index)
+            foreach (Assembly assembly in Thread.GetDomain().GetAssemblies())
             {
-                Assembly assembly = assemblies[index];
-                TextBox usedAssemblies = this.usedAssemblies;
-                string str1 = usedAssemblies.Text;
-                string str2 = assembly.FullName + Environment.NewLine;
-                usedAssemblies.Text = str1 + str2;
+                this.usedAssemblies.Text += assembly.FullName + Environment.NewLine;
             }
         }
 

@@ -8,7 +8,6 @@ namespace SFPParentWindow
     public partial class CardInformations : Window
     {
         public CardInformations(SupportedCards supportedCards, string cardModel, System.Windows.Media.ImageSource ico)
-            : base()
         {
             this.InitializeComponent();
             this.Icon = ico;

@@ -16,7 +16,6 @@ namespace SFPParentWindow
         private StringCollection broadcasts;
 
         public LXISearchSettings(ImageSource ico)
-            : base()
         {
             this.InitializeComponent();
             this.Icon = ico;
@@ -173,7 +172,7 @@ namespace SFPParentWindow
                 if (MessageBoxResult.Cancel == MessageBox.Show("Broadcast address is not valid.", "Search settings validation error",
                     MessageBoxButton.OKCancel, MessageBoxImage.Error))
                 {
-                    ((TextBox)sender).Text = Properties.Settings.Default.BroadcastAddress.ToString();
+                    ((TextBox)sender).Text = Properties.Settings.Default.BroadcastAddress;
                 }
                 else
                 {
@@ -195,10 +194,10 @@ namespace SFPParentWindow
 
         private bool TimeoutIsValid(string str)
         {
-            int port;
-            if (Int32.TryParse(str, out port))
+            int timeout;
+            if (Int32.TryParse(str, out timeout))
             {
-                if (port < 0) return false;
+                if (timeout < 0) return false;
                 return true;
             }
             return false;
@@ -310,7 +309,7 @@ namespace SFPParentWindow
                 if (MessageBoxResult.Cancel == MessageBox.Show("Broadcast address is not valid.", "Search settings validation error",
                     MessageBoxButton.OKCancel, MessageBoxImage.Error))
                 {
-                    this.brAd.Text = Properties.Settings.Default.BroadcastAddress.ToString();
+                    this.brAd.Text = Properties.Settings.Default.BroadcastAddress;
                     return;
                 }
                 else

@@ -11,7 +11,6 @@ namespace SFPParentWindow
     public partial class SearchLxi : Window
     {
         public SearchLxi(ImageSource ico)
-            : base()
         {
             this.InitializeComponent();
             this.Icon = ico;

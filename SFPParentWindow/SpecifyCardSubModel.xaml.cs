@@ -10,7 +10,6 @@ namespace SFPParentWindow
     public partial class SpecifyCardSubModel : Window
     {
         public SpecifyCardSubModel(List<string> fullModels, ImageSource ico)
-            : base()
         {
             this.InitializeComponent();
             this.Icon = ico;
