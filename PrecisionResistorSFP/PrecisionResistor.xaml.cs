@@ -204,8 +204,8 @@ namespace PrecisionResistorSFP
                 progressBar.ToolTip = null;
             }
 
-            knobCoarse.ToolTipMode = mode == SFPMode.Simulation ? true : false;
-            knobFine.ToolTipMode = mode == SFPMode.Simulation ? true : false;
+            knobCoarse.ToolTipMode = mode == SFPMode.Simulation;
+            knobFine.ToolTipMode = mode == SFPMode.Simulation;
 
             title = "Precision resistor";
 
@@ -216,7 +216,7 @@ namespace PrecisionResistorSFP
             if (knobCoarse.Value.Equals(double.NaN))
             {
                 progressBar.SwitchOffSendingValue = true;
-                knobCoarse.Value = knobCoarse.Minimum + (knobCoarse.Maximum - knobCoarse.Minimum)/2; ;
+                knobCoarse.Value = knobCoarse.Minimum + (knobCoarse.Maximum - knobCoarse.Minimum)/2;
                 progressBar.SwitchOffSendingValue = false;
             }
 
@@ -390,7 +390,7 @@ namespace PrecisionResistorSFP
             if (knobCoarsePrecisionWeight < -precisionOfDigitalTextForSubunit)
             {
 
-                knobCoarsePrecisionWeight = (int)-precisionOfDigitalTextForSubunit;
+                knobCoarsePrecisionWeight = -precisionOfDigitalTextForSubunit;
                 int diff = knobCoarse.PrecisionWeight - knobCoarsePrecisionWeight;
                 if (diff == 0)
                 {
@@ -948,11 +948,9 @@ namespace PrecisionResistorSFP
 
             model = c.Info.TypeCode;
 
-            int busInt = c.Info.Bus;
-            bus = busInt.ToString();
+            bus = c.Info.Bus.ToString();
 
-            int slotInt = c.Info.Device;
-            slot = slotInt.ToString();
+            slot = c.Info.Device.ToString();
 
             cardRepresentation = string.Format("{0} [Bus: {1}, Slot: {2}, Serial number: {3}]", model, bus, slot, c.Info.SerialNumber.ToString());
         }
